@@ -48,7 +48,8 @@ namespace AppServer
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
             Log("AS_DataRequest", ProviderName, Data);
-            return Data;
+            // Mono's WCF does not use the contract's known types, so an object[] cannot pass as an object: the first item goes back.
+            return Data == null || Data.Length == 0 ? null : Data[0];
         }
 
         public object AS_GetProviderNames()
