@@ -22,7 +22,7 @@ namespace AppServer
         {
             lock (Providers)
             {
-                if (ProviderName == null || !Providers.ContainsKey(ProviderName))
+                if (!Providers.ContainsKey(ProviderName))
                     throw new FaultException("No data for provider " + ProviderName);
                 return Providers[ProviderName];
             }
