@@ -80,13 +80,13 @@ namespace AppServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Log("ProgramLogin", (object)pDataIN);
-            pDataOUT = pDataIN;
             if (pDataIN == null || pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
             {
                 pDataOUT = null;
                 pStError = "Login refused: no user given";
                 return 1;
             }
+            pDataOUT = pDataIN;
             pStError = "";
             return 0;
         }
