@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
+using KactusAppServerBridge.ServiceReference;
 using Xunit;
 
 namespace KactusAppServerBridge.Tests
@@ -159,6 +162,48 @@ namespace KactusAppServerBridge.Tests
             string error;
             COMException refused = Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal("Login refused: no user given", refused.Message);
+        }
+
+        public class SlowServer : AppServer.AppServerService, IAppServerContract
+        {
+            public static int Calls;
+
+            object IAppServerContract.AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+            {
+                Calls++;
+                Thread.Sleep(1500);
+                return AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+            }
+
+            int IAppServerContract.EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+            {
+                Calls++;
+                Thread.Sleep(1500);
+                return EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+            }
+        }
+
+        [Fact]
+        public void AnUpdateThatTimesOutIsNotSentAgain()
+        {
+            host.Close();
+            host = new ServiceHost(typeof(SlowServer));
+            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
+            host.Open();
+            client.Set_Appserver("localhost", port);
+            Assert.Equal(0, Login("alice"));
+            FieldInfo com = typeof(AppServerClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((IContextChannel)com.GetValue(client)).OperationTimeout = TimeSpan.FromSeconds(1);
+            object owner = null;
+            int errors;
+            Assert.Throws<COMException>(() => client.AS_ApplyUpdates("Clients", new byte[] { 1 }, -1, out errors, ref owner));
+            Assert.Equal(1, SlowServer.Calls);
+
+            ((IContextChannel)com.GetValue(client)).OperationTimeout = TimeSpan.FromSeconds(1);
+            object dataOut;
+            string error;
+            Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "insert" }, out dataOut, out error));
+            Assert.Equal(2, SlowServer.Calls);
         }
     }
 }

@@ -39,8 +39,7 @@ namespace KactusAppServerBridge
                 return (Ret_Value1 == null) ? DBNull.Value : Ret_Value1;
             }catch (System.TimeoutException Time1) {
                 InicializaServer();
-                Object Ret_Value2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (Ret_Value2 == null) ? DBNull.Value : Ret_Value2;
+                throw new COMException(Time1.GetType().FullName + Message);
             }catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
             }
@@ -435,11 +434,7 @@ namespace KactusAppServerBridge
             }catch (TimeoutException Time1)
             {
                 InicializaServer();
-                object[] p = (object[])pDataIN;
-                object[] p_data_out;
-                int resUTBG = com.EjecutarSQL(p, out p_data_out, out pStError);
-                pDataOUT = p_data_out;
-                return resUTBG;
+                throw new COMException(Time1.GetType().FullName + "  " + Message);
             }catch (Exception e)
             {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
