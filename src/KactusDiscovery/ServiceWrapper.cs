@@ -9,7 +9,7 @@ namespace KactusDiscovery
         public ServiceWrapper(string valueA, string valueB)
         {
             EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KNmRVaPeWCF");
-            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
+            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), address).CreateChannel();
         }
     }
 }

@@ -148,7 +148,7 @@ namespace AppServer
         public static ServiceHost Open(string port)
         {
             ServiceHost host = new ServiceHost(typeof(AppServerService));
-            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
+            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
             host.Open();
             return host;
         }

@@ -188,7 +188,7 @@ namespace KactusAppServerBridge.Tests
         {
             host.Close();
             host = new ServiceHost(typeof(SlowServer));
-            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
+            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
             host.Open();
             client.Set_Appserver("localhost", port);
             Assert.Equal(0, Login("alice"));
