@@ -145,9 +145,9 @@ namespace AppServer
 
     public static class Program
     {
-        public static ServiceHost Open(string port)
+        public static ServiceHost Open(string port, Type service = null)
         {
-            ServiceHost host = new ServiceHost(typeof(AppServerService));
+            ServiceHost host = new ServiceHost(service ?? typeof(AppServerService));
             host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
             host.Open();
             return host;

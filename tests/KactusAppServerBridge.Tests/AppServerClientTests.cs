@@ -187,9 +187,7 @@ namespace KactusAppServerBridge.Tests
         public void AnUpdateThatTimesOutIsNotSentAgain()
         {
             host.Close();
-            host = new ServiceHost(typeof(SlowServer));
-            host.AddServiceEndpoint(typeof(IAppServerContract), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KNmRVaPeWCF");
-            host.Open();
+            host = AppServer.Program.Open(port, typeof(SlowServer));
             client.Set_Appserver("localhost", port);
             Assert.Equal(0, Login("alice"));
             FieldInfo com = typeof(AppServerClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
