@@ -19,8 +19,8 @@ namespace KactusAppServerBridge
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public object AS_ApplyUpdates(string ProviderName, Object Delta, Int32 MaxErrors, out Int32 ErrorCount, ref Object OwnerData)
         {
@@ -476,16 +476,16 @@ namespace KactusAppServerBridge
         }
 
         private void InicializaServer() {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<IAppServerContract>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new KactusDiscovery.ServiceWrapper<IAppServerContract>(host, port).Channel;
         }
 
         public void Dispose()

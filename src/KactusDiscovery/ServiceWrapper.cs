@@ -6,9 +6,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KNmRVaPeWCF");
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/KNmRVaPeWCF");
             Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), address).CreateChannel();
         }
     }
