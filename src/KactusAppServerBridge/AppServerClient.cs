@@ -222,9 +222,9 @@ namespace KactusAppServerBridge
                 g_data_in = p_data_in;
                 object[] p = (object[])p_data_in;
                 object[] p_data_out1;
-                int resUTBG = com.ProgramLogin(p, out p_data_out1, out p_txtError);
+                int result = com.ProgramLogin(p, out p_data_out1, out p_txtError);
                 p_data_out = p_data_out1;
-                return resUTBG;
+                return result;
             }
             catch (FaultException fe)
             {
@@ -261,9 +261,9 @@ namespace KactusAppServerBridge
             try
             {
                 object[] p_data_out;
-                int src = com.Generic(p, out p_data_out);
+                int result = com.Generic(p, out p_data_out);
                 pDataOUT = p_data_out;
-                return src;
+                return result;
             }
             catch (FaultException fe)
             {
@@ -363,8 +363,7 @@ namespace KactusAppServerBridge
             try
             {
                 object[] p = (object[])pDataIN;
-                int resUTBG = com.GenerarRMT(p);
-                return resUTBG;
+                return com.GenerarRMT(p);
             }
             catch (FaultException fe)
             {
@@ -415,9 +414,9 @@ namespace KactusAppServerBridge
             {
                 object[] p = (object[])pDataIN;
                 object[] p_data_out;
-                int resUTBG = com.EjecutarSQL(p, out p_data_out, out pStError);
+                int result = com.EjecutarSQL(p, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
-                return resUTBG;
+                return result;
             }
             catch (FaultException fe)
             {
@@ -428,9 +427,9 @@ namespace KactusAppServerBridge
                 InicializaServer();
                 object[] p = (object[])pDataIN;
                 object[] p_data_out;
-                int resUTBG = com.EjecutarSQL(p, out p_data_out, out pStError);
+                int result = com.EjecutarSQL(p, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
-                return resUTBG;
+                return result;
             }catch (TimeoutException Time1)
             {
                 InicializaServer();
@@ -447,9 +446,9 @@ namespace KactusAppServerBridge
             {
                 object[] p = (object[])pDataIn;
                 object[] p_data_out;
-                int resUTBG = com.GenericMethod(p, out p_data_out, out pStError);
+                int result = com.GenericMethod(p, out p_data_out, out pStError);
                 pDataOut = p_data_out;
-                return resUTBG;
+                return result;
             }catch (FaultException fe)
             {
                 throw new COMException(fe.Message);
